@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace Pelrevik.Authenticator.Views
+{
+    /// <summary>
+    /// Page with no content.
+    /// </summary>
+    public class BlankPage : ContentPage
+    {
+        public BlankPage()
+        {
+        }
+    }
+}
