@@ -157,7 +157,8 @@ namespace Pelrevik.Xam.Library
                 throw new Exception("Reflection error: Unable to get type for static class Xamarin.Forms.Registrar");
             }
 
-            var registerMethodInfo = registrarType.GetMethod("Register", BindingFlags.Public | BindingFlags.Instance);
+            var handlerEntries = registrarType.GetProperty("Registered", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+            var registerMethodInfo = handlerEntries?.PropertyType.GetMethod("Register", new[] { typeof(Type), typeof(Type) });
             object registrarRegistered;
             if (registerMethodInfo == null) {
                 var registerAllMethodInfo = registrarType.GetMethod("RegisterAll", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
@@ -171,11 +172,6 @@ namespace Pelrevik.Xam.Library
                 }
 
                 return;
-            }
-
-            var handlerEntries = registrarType.GetField("_handlers", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
-            if (handlerEntries == null) {
-                throw new Exception("Reflection error: Unable to get internal static property Xamarin.Forms.Registrar._handlers");
             }
 
             registrarRegistered = handlerEntries.GetValue(null);

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Pelrevik.Xam.Library.Controls
+{
+    public class ExtendedEntry : Entry
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelrevik.Xam.Library.Controls
+{
+    public enum ImageOrientation
+    {
+        ImageOnly
+    }
+}

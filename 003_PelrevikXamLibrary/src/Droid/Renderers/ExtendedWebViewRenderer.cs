@@ -1,0 +1,12 @@
+using Xamarin.Forms.Platform.Android;
+
+namespace Pelrevik.Xam.Library.Droid.Renderers
+{
+    public class ExtendedWebViewRenderer : WebViewRenderer
+    {
+        /// <summary>
+        /// Set by InitializeHelper once the renderer is registered.
+        /// </summary>
+        static bool IsInitialized { get; set; }
+    }
+}

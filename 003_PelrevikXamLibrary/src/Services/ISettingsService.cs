@@ -1,0 +1,6 @@
+namespace Pelrevik.Xam.Library.Services
+{
+    public interface ISettingsService
+    {
+    }
+}
