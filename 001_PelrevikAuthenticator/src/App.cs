@@ -5,13 +5,13 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using AutoMapper;
 using Microsoft.Practices.Unity;
-using Prism.Forms;
 using Prism.Unity;
 using Pelrevik.Authenticator.Helpers;
 using Pelrevik.Authenticator.Views;
 using Pelrevik.Authenticator.Views.Abstracts;
 using Pelrevik.Xam.Library.Controls;
 using Xamarin.Forms;
+using ImageButton = Pelrevik.Xam.Library.Controls.ImageButton;
 
 namespace Pelrevik.Authenticator
 {
@@ -37,7 +37,7 @@ namespace Pelrevik.Authenticator
         {
             // The profile is registered before navigation starts so view models on the first page
             // can already map.
-            Mapper.AddProfile<AutoMapperProfile>();
+            Mapper.Initialize(cfg => cfg.AddProfile<AutoMapperProfile>());
             // Styles must be in place before the first page is created, since implicit styles are
             // picked up when controls are built.
             AppTheme.SetupGlobalStyle();

@@ -23,8 +23,6 @@ namespace Android.StandIn
 {
     public sealed class TextDevice : IDisposable
     {
-        static readonly PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.NonPublic | BindingFlags.Instance);
-
         readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         readonly Thread _thread;
         readonly Context _appContext = new Context();
@@ -92,7 +90,7 @@ namespace Android.StandIn
 
         #region the user's actions
 
-        public string Screen() => Act(() => { });
+        public string Screen() => Act(null);
 
         public string Tap(string target) => Act(() =>
         {
@@ -328,10 +326,14 @@ namespace Android.StandIn
             return result;
         }
 
-        /// <summary>Does one action on the UI thread, lets the app settle, and returns the screen.</summary>
+        /// <summary>Does one action, if any, on the UI thread, lets the app settle, and returns the screen.</summary>
         string Act(Action action)
         {
-            Invoke(() => { _toasts.Clear(); action(); return 0; });
+            if (action != null)
+            {
+                Invoke(() => { _toasts.Clear(); action(); return 0; });
+            }
+
             var deadline = Environment.TickCount64 + 20000;
             while (true)
             {
@@ -389,7 +391,7 @@ namespace Android.StandIn
             gone.ForEach(p => p.SendDisappearing());
             foreach (var page in come)
             {
-                IsPlatformEnabled.SetValue(page, true);
+                page.IsPlatformEnabled = true;
                 page.SendAppearing();
             }
 
@@ -419,9 +421,9 @@ namespace Android.StandIn
             }
 
             screen.AppendLine($"== {page.Title} ==");
-            if (ShownPages().Any(p => p is MasterDetailPage) && page.Parent is NavigationPage)
+            if (page.Parent is NavigationPage navigation)
             {
-                screen.AppendLine("(menu)");
+                screen.AppendLine(navigation.RootPage != page ? "(back)" : ShownPages().Any(p => p is MasterDetailPage) ? "(menu)" : "");
             }
 
             if (page.ToolbarItems.Any())

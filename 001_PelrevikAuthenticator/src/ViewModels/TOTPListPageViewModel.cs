@@ -13,6 +13,7 @@ using Pelrevik.Authenticator.ViewContents;
 using Pelrevik.Authenticator.ViewModels.Abstracts;
 using Pelrevik.Xam.Library.Helpers;
 using Xamarin.Forms;
+using WeakEventManager = Pelrevik.Xam.Library.Helpers.WeakEventManager;
 
 namespace Pelrevik.Authenticator.ViewModels
 {

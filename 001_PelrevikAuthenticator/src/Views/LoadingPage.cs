@@ -3,6 +3,7 @@ using Pelrevik.Authenticator.ViewModels;
 using Pelrevik.Authenticator.Views.Abstracts;
 using Pelrevik.Xam.Library.Controls;
 using Xamarin.Forms;
+using ImageButton = Pelrevik.Xam.Library.Controls.ImageButton;
 
 namespace Pelrevik.Authenticator.Views
 {

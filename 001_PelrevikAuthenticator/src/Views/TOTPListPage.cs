@@ -1,7 +1,6 @@
 using FFImageLoading.Forms;
 using Pelrevik.Authenticator.Assets;
 using Pelrevik.Authenticator.BL.ValueObjects;
-using Pelrevik.Authenticator.Config;
 using Pelrevik.Authenticator.Helpers;
 using Pelrevik.Authenticator.ValueConverters;
 using Pelrevik.Authenticator.ViewContents;
@@ -13,6 +12,7 @@ using Pelrevik.Xam.Library.ValueConverters;
 using Xamarin.Forms;
 using Grid = Xamarin.Forms.Grid;
 using ListView = Xamarin.Forms.ListView;
+using ImageButton = Pelrevik.Xam.Library.Controls.ImageButton;
 
 namespace Pelrevik.Authenticator.Views
 {

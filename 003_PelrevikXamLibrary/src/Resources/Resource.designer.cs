@@ -690,6 +690,7 @@ namespace Pelrevik.Xam.Library.Droid
 			public static int fill_vertical = 2131361843;
 			public static int fingerprint_btnCancel = 2131361921;
 			public static int fingerprint_txtReason = 2131361920;
+			public static int @fixed = 2131361855;
 			public static int home = 2131361797;
 			public static int homeAsUp = 2131361811;
 			public static int icon = 2131361865;

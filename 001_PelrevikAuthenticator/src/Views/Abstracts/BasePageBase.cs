@@ -20,7 +20,7 @@ namespace Pelrevik.Authenticator.Views.Abstracts
 		{
 			Padding = new Thickness(0, 0, 0, 0);
 
-            SetBinding(TitleProperty, "PageTitle");
+            this.SetBinding(TitleProperty, "PageTitle");
         }
 
         protected override void OnAppearing()

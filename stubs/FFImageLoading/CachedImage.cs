@@ -1,0 +1,35 @@
+// Stand-in for FFImageLoading.Forms: CachedImage, an image view with a placeholder while it loads.
+using Xamarin.Forms;
+
+namespace FFImageLoading.Forms
+{
+    public class CachedImage : View
+    {
+        public static readonly BindableProperty SourceProperty =
+            BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(CachedImage));
+
+        public static readonly BindableProperty LoadingPlaceholderProperty =
+            BindableProperty.Create(nameof(LoadingPlaceholder), typeof(ImageSource), typeof(CachedImage));
+
+        public static readonly BindableProperty AspectProperty =
+            BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(CachedImage), Aspect.AspectFit);
+
+        public ImageSource Source
+        {
+            get => (ImageSource)GetValue(SourceProperty);
+            set => SetValue(SourceProperty, value);
+        }
+
+        public ImageSource LoadingPlaceholder
+        {
+            get => (ImageSource)GetValue(LoadingPlaceholderProperty);
+            set => SetValue(LoadingPlaceholderProperty, value);
+        }
+
+        public Aspect Aspect
+        {
+            get => (Aspect)GetValue(AspectProperty);
+            set => SetValue(AspectProperty, value);
+        }
+    }
+}
