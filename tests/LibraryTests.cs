@@ -19,7 +19,10 @@ namespace Pelrevik.Tests
         {
             Phone.StartDevice();
             Forms.Init(null, null);
-            ((IDictionary)typeof(DependencyService).GetField("DependencyImplementations", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            // Nothing is registered yet, as in a new process.
+            Func<string, object> registered = name => typeof(DependencyService).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((IDictionary)registered("DependencyImplementations")).Clear();
+            ((IList)registered("DependencyTypes")).Clear();
         }
 
         [Fact]

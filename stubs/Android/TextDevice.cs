@@ -244,8 +244,19 @@ namespace Android.StandIn
         public void Post(Action action)
         {
             Interlocked.Increment(ref _pending);
-            _queue.Add(action);
+            try
+            {
+                _queue.Add(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The device is off: nothing runs any more.
+                Interlocked.Decrement(ref _pending);
+            }
         }
+
+        /// <summary>Runs a query on the UI thread, as a test's look at the app's objects.</summary>
+        public T OnUiThread<T>(Func<T> query) => Invoke(query);
 
         public int Log(string level, string tag, string message)
         {
