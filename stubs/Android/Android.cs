@@ -2,7 +2,6 @@
 // backed by the text device (TextDevice) instead of a phone. Written from the callers; no drawing.
 using System;
 using System.IO;
-using System.Threading.Tasks;
 using Android.StandIn;
 
 namespace Android.App
@@ -12,8 +11,6 @@ namespace Android.App
     {
         public bool MainLauncher { get; set; }
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
     }
 
     public enum Result { Canceled = 0, Ok = -1 }
@@ -91,9 +88,7 @@ namespace Android.Content.PM
 {
     public class PackageInfo
     {
-        public string PackageName { get; set; }
         public string VersionName { get; set; }
-        public int VersionCode { get; set; }
     }
 
     public class PackageManager
@@ -106,7 +101,7 @@ namespace Android.Content.PM
                 throw new InvalidOperationException($"Package {packageName} is not installed");
             }
 
-            return new PackageInfo { PackageName = packageName, VersionName = manifest.VersionName, VersionCode = manifest.VersionCode };
+            return new PackageInfo { VersionName = manifest.VersionName };
         }
     }
 }
@@ -123,8 +118,6 @@ namespace Android.Net
         public string Path { get; }
 
         public static Uri FromFile(Java.IO.File file) => new Uri(file.AbsolutePath);
-
-        public override string ToString() => "file://" + Path;
     }
 }
 
@@ -142,20 +135,14 @@ namespace Android.OS
         public static class VERSION
         {
             public static string Release => "8.1.0";
-            public static int SdkInt => 27;
         }
     }
 
     public class CancellationSignal
     {
-        public bool IsCanceled { get; private set; }
         internal event Action Canceled;
 
-        public void Cancel()
-        {
-            IsCanceled = true;
-            Canceled?.Invoke();
-        }
+        public void Cancel() => Canceled?.Invoke();
     }
 }
 
@@ -203,36 +190,27 @@ namespace Android.Widget
 
 namespace Android.Graphics
 {
-    /// <summary>An image held as its encoded bytes and its size; the device never draws it.</summary>
+    /// <summary>A decoded image, held for its size; the device never draws it.</summary>
     public class Bitmap
     {
-        internal Bitmap(string name, byte[] data, int width, int height)
+        internal Bitmap(int width, int height)
         {
-            Name = name;
-            Data = data;
             Width = width;
             Height = height;
         }
 
-        public string Name { get; }
-        public byte[] Data { get; }
         public int Width { get; }
         public int Height { get; }
 
-        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter) =>
-            new Bitmap(source.Name, source.Data, width, height);
+        public static Bitmap CreateScaledBitmap(Bitmap source, int width, int height, bool filter) => new Bitmap(width, height);
     }
 
     public static class BitmapFactory
     {
-        public static Bitmap DecodeStream(Stream stream, string name = null)
+        public static Bitmap DecodeStream(Stream stream)
         {
-            using (var memory = new MemoryStream())
-            {
-                stream.CopyTo(memory);
-                using (var image = SkiaSharp.SKBitmap.Decode(memory.ToArray()))
-                    return image == null ? null : new Bitmap(name, memory.ToArray(), image.Width, image.Height);
-            }
+            using (var image = SkiaSharp.SKBitmap.Decode(stream))
+                return image == null ? null : new Bitmap(image.Width, image.Height);
         }
     }
 }

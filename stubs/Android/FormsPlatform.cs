@@ -113,11 +113,9 @@ namespace Xamarin.Forms.Platform.Android
     {
         public ElementChangedEventArgs(TElement oldElement, TElement newElement)
         {
-            OldElement = oldElement;
             NewElement = newElement;
         }
 
-        public TElement OldElement { get; }
         public TElement NewElement { get; }
     }
 
@@ -180,7 +178,7 @@ namespace Xamarin.Forms.Platform.Android
             }
 
             using (var stream = File.OpenRead(file))
-                return Task.FromResult(BitmapFactory.DecodeStream(stream, Path.GetFileNameWithoutExtension(file)));
+                return Task.FromResult(BitmapFactory.DecodeStream(stream));
         }
     }
 

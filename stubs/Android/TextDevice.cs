@@ -637,7 +637,6 @@ namespace Android.StandIn
 
         public string PackageName { get; private set; }
         public string VersionName { get; private set; }
-        public int VersionCode { get; private set; }
 
         public static Manifest Read(string path)
         {
@@ -646,7 +645,6 @@ namespace Android.StandIn
             {
                 PackageName = (string)root.Attribute("package"),
                 VersionName = (string)root.Attribute(AndroidNs + "versionName"),
-                VersionCode = (int?)root.Attribute(AndroidNs + "versionCode") ?? 0,
             };
         }
     }

@@ -9,16 +9,12 @@ namespace Xamarin
     {
         public enum Severity
         {
-            Warning,
             Error,
             Critical
         }
 
-        public static bool IsInitialized { get; private set; }
-
         public static void Initialize(string apiKey, Context appContext)
         {
-            IsInitialized = true;
             Log.Info("Insights", "initialized");
         }
 
