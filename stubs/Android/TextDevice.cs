@@ -224,9 +224,18 @@ namespace Android.StandIn
         /// <summary>A task of the app fails and nobody observes it; the runtime reports it when it is collected.</summary>
         public string Fault(string message)
         {
+            var raised = false;
+            EventHandler<UnobservedTaskExceptionEventArgs> seen = (sender, e) => raised |= e.Exception.InnerException?.Message == message;
+            TaskScheduler.UnobservedTaskException += seen;
             StartFaultingTask(message);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            // The pool thread may still hold the task for a moment, so collect until it is reported.
+            for (var tries = 0; tries < 100 && !raised; tries++)
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                if (!raised) Thread.Sleep(20);
+            }
+            TaskScheduler.UnobservedTaskException -= seen;
             return Screen();
         }
 
@@ -558,7 +567,7 @@ namespace Android.StandIn
         #region the console
 
         const string Help = @"actions, one a line:
-  tap <button, image, toolbar item, row or link>   type <field> = <text>   hold <row text> = <action>
+  tap <button, image, toolbar item, row or link>   type <field> = <text> (nothing after = empties it)   hold <row text> = <action>
   choose <button of the alert or sheet>   menu   back   finger   finger other
   camera <png file>   gallery <png file>   lowmem   fault <message>   screen   log   help   quit";
 
@@ -585,7 +594,8 @@ namespace Android.StandIn
             var space = line.IndexOf(' ');
             var verb = space < 0 ? line : line.Substring(0, space);
             var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
-            var pair = rest.Split(new[] { " = " }, 2, StringSplitOptions.None);
+            // The line is trimmed, so "type <field> =" ends at the sign and empties the field.
+            var pair = (rest.EndsWith(" =") ? rest + " " : rest).Split(new[] { " = " }, 2, StringSplitOptions.None);
             switch (verb)
             {
                 case "tap": return Tap(rest);
