@@ -488,8 +488,7 @@ namespace Android.StandIn
                 case Label label:
                     return label.Text;
                 case InputView input:
-                    var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
-                    return $"field \"{placeholder}\": {input.Text}" + (input.IsEnabled ? "" : " (locked)");
+                    return $"field \"{Placeholder(input)}\": {input.Text}" + (input.IsEnabled ? "" : " (locked)");
                 case Button button:
                     return $"[{ButtonName(button)}]";
                 case ProgressBar progress:
@@ -498,6 +497,8 @@ namespace Android.StandIn
                     return null;
             }
         }
+
+        static string Placeholder(InputView input) => (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
 
         static string Row(Cell cell)
         {
@@ -552,7 +553,7 @@ namespace Android.StandIn
                 var line = Describe(element, cell) ?? "";
                 if (element is Button button && ButtonName(button) == target
                     || element is Label && line == target
-                    || element is InputView input && ((input as Entry)?.Placeholder == target || (input as Editor)?.Placeholder == target)
+                    || element is InputView input && Placeholder(input) == target
                     || cell != null && line.Contains(target))
                 {
                     return (element, cell);
@@ -567,8 +568,8 @@ namespace Android.StandIn
         #region the console
 
         const string Help = @"actions, one a line:
-  tap <button, image, toolbar item, row or link>   type <field> = <text> (nothing after = empties it)   hold <row text> = <action>
-  choose <button of the alert or sheet>   menu   back   finger   finger other
+  tap <button, image, toolbar item, row or link>   type <field> = <text> (nothing after = empties it)
+  hold <row text> = <action>   choose <button of the alert or sheet>   menu   back   finger   finger other
   camera <png file>   gallery <png file>   lowmem   fault <message>   screen   log   help   quit";
 
         /// <summary>One line an action, the screen printed after each.</summary>
