@@ -201,9 +201,10 @@ namespace Pelrevik.Authenticator.BL
 
             _loaded = true;
             var stored = DependencyService.Get<ISecureStorageService>().GetValue(StorageKey);
+            var counter = CounterAt(DateTime.UtcNow);
             foreach (var item in stored == null ? new List<TOTPItem>() : JsonSerializer.Deserialize<List<TOTPItem>>(stored))
             {
-                item.Code = ComputeCode(item.Secret, CounterAt(DateTime.UtcNow));
+                item.Code = ComputeCode(item.Secret, counter);
                 Items.Add(item);
             }
         }
