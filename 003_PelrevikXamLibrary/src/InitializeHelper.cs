@@ -97,7 +97,7 @@ namespace Pelrevik.Xam.Library
 
         public static void InitializeSpecifiedServices(Type[] includingService = null)
         {
-            InitService(includingService);
+            InitService(includingService ?? new Type[0]);
         }
 
         internal static void InitService(Type service)
@@ -140,7 +140,7 @@ namespace Pelrevik.Xam.Library
 
         public static void InitializeSpecifiedRenderer(Type[] includingRenderer = null)
         {
-            InitRenderer(includingRenderer);
+            InitRenderer(includingRenderer ?? new Type[0]);
         }
 
         internal static void InitRenderer(Type trenderer)
@@ -166,7 +166,7 @@ namespace Pelrevik.Xam.Library
                     throw new Exception("Reflection error: Unable to get public instance method Xamarin.Forms.Registrar.Registered.Register RegisterAll");
                 }
 
-                registerAllMethodInfo.Invoke(null, trendererList.Where(x => _availableRendererDetails.ContainsKey(x)).ToArray());
+                registerAllMethodInfo.Invoke(null, new object[] { trendererList.Where(x => _availableRendererDetails.ContainsKey(x)).ToArray() });
                 foreach (var trenderer in trendererList) {
                     trenderer.GetProperty("IsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
                 }
