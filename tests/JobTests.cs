@@ -5,6 +5,7 @@ using Pelrevik.Authenticator.BL;
 using Pelrevik.Xam.Library.Controls;
 using Xamarin.Forms;
 using Xunit;
+using ZXing.Net.Mobile.Forms;
 
 namespace Pelrevik.Tests
 {
@@ -78,6 +79,9 @@ namespace Pelrevik.Tests
 
             device.Tap("button_green_plus");
             Assert.Contains("camera: on", device.Choose("Scan"));
+            // The overlay's texts and flash button lie over the camera view: the grid's last child.
+            var scanner = (ContentPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
+            Assert.IsType<ZXingDefaultOverlay>(((Grid)scanner.Content).Children.Last());
             Assert.Contains("Unable to read QR code.", device.Camera(Phone.Qr("hello")));
             device.Choose("OK");
             device.Tap("New Authenticator");

@@ -281,10 +281,11 @@ namespace Pelrevik.Authenticator.Views
             protected override void OnBindingContextChanged()
             {
                 var vm = BindingContext as TOTPItem;
-                // A null or non-TOTPItem context returns early, so base.OnBindingContextChanged is
-                // skipped in that case.
+                // A null or non-TOTPItem context stops the wobble and returns early.
                 if (vm == null)
                 {
+                    _animate = false;
+                    base.OnBindingContextChanged();
                     return;
                 }
 
@@ -346,9 +347,9 @@ namespace Pelrevik.Authenticator.Views
                     v => _box.Rotation = v,
                     a, b);
 
-                // Recursion through the finished callback, not a loop: the chain ends only when
-                // _animate is false at the next call.
-                first.Commit(this, "SimpleAnimation", length: 100, easing: Easing.Linear, finished: (v, c) => DoWobble(index + 1));
+                // Recursion through the finished callback, not a loop: the chain ends when _animate
+                // is false at the next call, or when the running leg is aborted.
+                first.Commit(this, "SimpleAnimation", length: 100, easing: Easing.Linear, finished: (v, c) => { if (!c) DoWobble(index + 1); });
             }
         }
     }

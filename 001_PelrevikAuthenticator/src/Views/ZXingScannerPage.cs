@@ -30,15 +30,15 @@ namespace Pelrevik.Authenticator.Views
 				BottomText = "Scanning will happen automatically"
 		    };
 
-            // The overlay is added before the scanner view, so the camera view is drawn on top of
-            // it in the grid.
+            // The scanner view is added before the overlay, so the overlay is drawn on top of the
+            // camera view in the grid.
             Content = new Grid
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children = {
-                    defaultOverlay,
-                    zxing
+                    zxing,
+                    defaultOverlay
                 }
             };
 
