@@ -60,7 +60,7 @@ namespace Pelrevik.Tests
                 var manager = TOTPManager.Instance;
                 manager.EnableUpdate = false;
                 manager.Update(new DateTime(2026, 1, 1, 0, 0, 27, DateTimeKind.Utc));
-                var page = ((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
+                var page = DetailPage();
                 var list = All(page).OfType<ListView>().Single();
                 var code = All(((ViewCell)list.TemplatedItems[0]).View).OfType<Label>().Single(l => l.Text == manager.Items[0].Code);
                 return (All(page).OfType<ColorProgressBar>().Single().BarColor, code.TextColor);
@@ -68,6 +68,8 @@ namespace Pelrevik.Tests
             Assert.Equal(Color.FromHex("FF0000"), colours.BarColor);
             Assert.Equal(Color.FromHex("FF0000"), colours.TextColor);
         }
+
+        static Page DetailPage() => ((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
 
         static IEnumerable<Element> All(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(All));
@@ -80,7 +82,7 @@ namespace Pelrevik.Tests
             device.Tap("button_green_plus");
             Assert.Contains("camera: on", device.Choose("Scan"));
             // The overlay's texts and flash button lie over the camera view: the grid's last child.
-            var scanner = (ContentPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage;
+            var scanner = (ContentPage)DetailPage();
             Assert.IsType<ZXingDefaultOverlay>(((Grid)scanner.Content).Children.Last());
             Assert.Contains("Unable to read QR code.", device.Camera(Phone.Qr("hello")));
             device.Choose("OK");
