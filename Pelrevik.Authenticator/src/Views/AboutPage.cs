@@ -13,8 +13,7 @@ namespace Pelrevik.Authenticator.Views
         {
             Title = "About";
 
-            // Top padding of the scroll view, 60 units; the leading zero term adds nothing.
-            var scrollTopPadding = 0 + 60;
+            var scrollTopPadding = 60;
 
             var logoImage = new Image
             {

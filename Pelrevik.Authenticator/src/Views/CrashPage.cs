@@ -14,9 +14,7 @@ namespace Pelrevik.Authenticator.Views
 
         public CrashPage(string exceptionMessage)
         {
-            ExceptionMessage = string.Empty;
-            // The empty assignment above is overwritten here, so a null argument leaves
-            // ExceptionMessage null and the label blank.
+            // A null argument leaves ExceptionMessage null and the label blank.
             ExceptionMessage = exceptionMessage;
 
             var topPadding = 0d;

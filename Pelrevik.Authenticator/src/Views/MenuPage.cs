@@ -56,7 +56,7 @@ namespace Pelrevik.Authenticator.Views
                 // With no handler attached the selection is ignored.
                 if (OnMenuSelect != null)
                 {
-                    var item = (MenuItem)args.SelectedItem; ;
+                    var item = (MenuItem)args.SelectedItem;
                     OnMenuSelect(item.TargetType);
                 }
             };

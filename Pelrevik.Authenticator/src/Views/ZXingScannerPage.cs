@@ -13,7 +13,7 @@ namespace Pelrevik.Authenticator.Views
 	{
 	    ZXingScannerView zxing;
 
-        public ZXingScannerPage() : base()
+        public ZXingScannerPage()
 		{
 		    zxing = new ZXingScannerView
 		    {
