@@ -29,41 +29,39 @@ namespace Pelrevik.Authenticator.ViewModels
 
         public TOTPListPageViewModel(INavigationService navigationService) : base(navigationService)
         {
-            {
-                Contents = ContentHelper.GetContent<TotpListPageContents>();
+            Contents = ContentHelper.GetContent<TotpListPageContents>();
 
-                PageTitle = Contents.PageTitle;
+            PageTitle = Contents.PageTitle;
 
-                var manager = TOTPManager.Instance;
-                // Runs the manager's initialisation every time this view model is built.
-                TOTPManager.Instance.InitializeCommand.Execute(null);
+            var manager = TOTPManager.Instance;
+            // Runs the manager's initialisation every time this view model is built.
+            TOTPManager.Instance.InitializeCommand.Execute(null);
 
-                // listen for when the items collection changes
-                WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
-                    eventHandler => manager.OnItemsChanged += eventHandler,
-                    eventHandler => manager.OnItemsChanged -= eventHandler,
-                    (s, e) => s.HasItems = TOTPManager.Instance.Items.Any());
+            // listen for when the items collection changes
+            WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
+                eventHandler => manager.OnItemsChanged += eventHandler,
+                eventHandler => manager.OnItemsChanged -= eventHandler,
+                (s, e) => s.HasItems = TOTPManager.Instance.Items.Any());
 
-                // setup listener for when the about-to-expire state changes
-                WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
-                    eventHandler => manager.OnAboutToExpireChanged += eventHandler,
-                    eventHandler => manager.OnAboutToExpireChanged -= eventHandler,
-                    (s, e) => s.AboutToExpire = TOTPManager.Instance.AboutToExpire);
+            // setup listener for when the about-to-expire state changes
+            WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
+                eventHandler => manager.OnAboutToExpireChanged += eventHandler,
+                eventHandler => manager.OnAboutToExpireChanged -= eventHandler,
+                (s, e) => s.AboutToExpire = TOTPManager.Instance.AboutToExpire);
 
-                // setup listener for percentage remaining
-                WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
-                    eventHandler => manager.OnPercentageRemainingChanged += eventHandler,
-                    eventHandler => manager.OnPercentageRemainingChanged -= eventHandler,
-                    (s, e) => s.ProgressRemaining = Convert.ToDouble(TOTPManager.Instance.PercentageRemaining) / 100);
+            // setup listener for percentage remaining
+            WeakEventManager.SetAnyHandler<TOTPListPageViewModel>(this,
+                eventHandler => manager.OnPercentageRemainingChanged += eventHandler,
+                eventHandler => manager.OnPercentageRemainingChanged -= eventHandler,
+                (s, e) => s.ProgressRemaining = Convert.ToDouble(TOTPManager.Instance.PercentageRemaining) / 100);
 
-                // Sets the initial state, since the handler above fires only on later changes.
-                HasItems = TOTPManager.Instance.Items.Any();
+            // Sets the initial state, since the handler above fires only on later changes.
+            HasItems = TOTPManager.Instance.Items.Any();
 
-                ScanQrCodeCommand = new DelegateCommand(async () => await ScanAndProcessQrCodeAsync());
-                // The item goes to the edit page under the "TOTPItem" key, which the edit view
-                // model reads.
-                EditItemCommand = new DelegateCommand<TOTPItem>(item => NavigateAsync(AppPages.NameTOTPEditPage, new NavigationParameters {{"TOTPItem", item}}));
-            }
+            ScanQrCodeCommand = new DelegateCommand(async () => await ScanAndProcessQrCodeAsync());
+            // The item goes to the edit page under the "TOTPItem" key, which the edit view
+            // model reads.
+            EditItemCommand = new DelegateCommand<TOTPItem>(item => NavigateAsync(AppPages.NameTOTPEditPage, new NavigationParameters {{"TOTPItem", item}}));
         }
 
         public override void OnAppearing()
