@@ -15,8 +15,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Pelrevik.Xam.Library.Services.NullImplementations;
 
-using Platform = Pelrevik.Xam.Library.Helpers.TypeSwitch;
-
 namespace Pelrevik.Xam.Library
 {
     public static class InitializeHelper
@@ -112,22 +110,22 @@ namespace Pelrevik.Xam.Library
                     throw new Exception($"Invalid Service {service.Name} specified for initialization");
                 }
 
-                Platform.Do(service,
-                    Platform.Case<IBiometricsService>(BiometricsServiceImplementation.Initialize),
-                    Platform.Case<ICompressorService>(NullCompressorServiceImplementation.Initialize),
-                    Platform.Case<ICryptoService>(CryptoServiceImplementation.Initialize),
-                    Platform.Case<IDeviceSpecificService>(DeviceSpecificServiceImplementation.Initialize),
-                    Platform.Case<IEmailService>(EmailServiceImplementation.Initialize),
-                    Platform.Case<IExceptionEnlightenmentService>(ExceptionEnlightenmentServiceImplementation.Initialize),
-                    Platform.Case<IFileStorageService>(FileStorageServiceImplementation.Initialize),
-                    Platform.Case<IHardwareAuthenticationService>(HardwareAuthenticationServiceImplementation.Initialize),
-                    Platform.Case<IPlatformLoggerFactory>(PlatformLoggerFactoryImplementation.Initialize),
-                    Platform.Case<IPlatformLogger>(PlatformLoggerImplementation.Initialize),
-                    Platform.Case<ISecureStorageService>(SecureStorageServiceImplementation.Initialize),
-                    Platform.Case<ISettingsService>(SettingsServiceImplementation.Initialize),
-                    Platform.Case<IShareService>(ShareServiceImplementation.Initialize),
-                    Platform.Case<ITextToSpeechService>(TextToSpeechServiceImplementation.Initialize),
-                    Platform.Default(() => { })
+                TypeSwitch.Do(service,
+                    TypeSwitch.Case<IBiometricsService>(BiometricsServiceImplementation.Initialize),
+                    TypeSwitch.Case<ICompressorService>(NullCompressorServiceImplementation.Initialize),
+                    TypeSwitch.Case<ICryptoService>(CryptoServiceImplementation.Initialize),
+                    TypeSwitch.Case<IDeviceSpecificService>(DeviceSpecificServiceImplementation.Initialize),
+                    TypeSwitch.Case<IEmailService>(EmailServiceImplementation.Initialize),
+                    TypeSwitch.Case<IExceptionEnlightenmentService>(ExceptionEnlightenmentServiceImplementation.Initialize),
+                    TypeSwitch.Case<IFileStorageService>(FileStorageServiceImplementation.Initialize),
+                    TypeSwitch.Case<IHardwareAuthenticationService>(HardwareAuthenticationServiceImplementation.Initialize),
+                    TypeSwitch.Case<IPlatformLoggerFactory>(PlatformLoggerFactoryImplementation.Initialize),
+                    TypeSwitch.Case<IPlatformLogger>(PlatformLoggerImplementation.Initialize),
+                    TypeSwitch.Case<ISecureStorageService>(SecureStorageServiceImplementation.Initialize),
+                    TypeSwitch.Case<ISettingsService>(SettingsServiceImplementation.Initialize),
+                    TypeSwitch.Case<IShareService>(ShareServiceImplementation.Initialize),
+                    TypeSwitch.Case<ITextToSpeechService>(TextToSpeechServiceImplementation.Initialize),
+                    TypeSwitch.Default(() => { })
                 );
             }
         }
