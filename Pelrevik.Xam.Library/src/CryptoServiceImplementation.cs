@@ -61,14 +61,12 @@ namespace Pelrevik.Xam.Library
 
         private static byte[] GetKey(byte[] suggestedKey, SymmetricAlgorithm p)
         {
-            byte[] kRaw = suggestedKey;
             System.Collections.Generic.List<byte> kList = new System.Collections.Generic.List<byte>();
             for (int i = 0; i < p.LegalKeySizes[0].MinSize; i += 8)
             {
-                kList.Add(kRaw[(i / 8) % kRaw.Length]);
+                kList.Add(suggestedKey[(i / 8) % suggestedKey.Length]);
             }
-            byte[] k = kList.ToArray();
-            return k;
+            return kList.ToArray();
         }
 
         public string DecryptStringAes(string base64StringToDecrypt, string passPhrase)
